@@ -1,0 +1,18 @@
+namespace ICRevitUtils
+{
+    using Autodesk.Revit.Attributes;
+    using Autodesk.Revit.DB;
+    using Autodesk.Revit.DB.Structure;
+    using BlueCieloECM.AMLink;
+    using ICRevitForms;
+
+	/// <summary>
+	/// Undefined is first, so it is the default value, 0.
+	/// </summary>
+	public enum LinkCommonDialogType
+	{
+		Undefined,
+		AssemblyStructure,
+		WhereUsed
+	}
+}
