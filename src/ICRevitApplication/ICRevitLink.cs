@@ -14,7 +14,6 @@ namespace ICRevitApplication
 
 	using BlueCieloECM.InnoCielo.Interop.AMLink;
 
-	using ICRevitLink;
 	using ICRevitUtils;
 
 	#region Command availability classes

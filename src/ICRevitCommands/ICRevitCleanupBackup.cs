@@ -2,7 +2,6 @@ namespace ICRevitCommands
 {
 	using Autodesk.Revit.Attributes;
     using Autodesk.Revit.DB;
-	using Autodesk.Revit.DB.Structure;
 	using Autodesk.Revit.UI;
 	using BlueCieloECM.InnoCielo.Interop.AMLink;
     using ICRevitForms;

@@ -3,9 +3,7 @@ namespace ICRevitForms
 	using System.Windows.Forms;
 	using Autodesk.Revit.Attributes;
 	using Autodesk.Revit.DB;
-	using Autodesk.Revit.DB.Structure;
 	using Autodesk.Revit.UI;
-	using Autodesk.Revit.UI.Events;
 	using ICRevitUtils;
 
 	/// <summary>

@@ -2,7 +2,6 @@ namespace ICRevitUtils
 {
     using Autodesk.Revit.Attributes;
     using Autodesk.Revit.DB;
-    using BlueCieloECM.AMLink;
     using ICRevitForms;
 
 	/// <summary>

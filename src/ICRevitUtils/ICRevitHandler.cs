@@ -15,6 +15,7 @@ using System.Threading;
 using System.IO;
 using ICRevitUtils.ICRevitLink;
 using ICRevitUtils.ICRevitForms;
+using ICRevitForms;
 using BlueCieloECM.InnoCielo.Interop.BCPropStorage;
 using BlueCieloECM.InnoCielo.Interop.AMLink;
 using System.Globalization;
@@ -1243,7 +1244,7 @@ namespace ICRevitUtils
             {
                 bool toOpen = false;
 
-                if (wsRange == WorksetRange.OpenAll)
+                if (wsRange == WorksetRange.All)
                 {
                     toOpen = true;
                 }

@@ -2,8 +2,6 @@ namespace ICRevitUtils
 {
     using Autodesk.Revit.Attributes;
     using Autodesk.Revit.DB;
-    using Autodesk.Revit.DB.Structure;
-    using BlueCieloECM.AMLink;
     using ICRevitForms;
 
 	/// <summary>

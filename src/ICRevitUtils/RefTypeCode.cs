@@ -1,7 +1,6 @@
 namespace ICRevitUtils
 {
     using Autodesk.Revit.DB;
-    using BlueCieloECM.AMLink;
 	using ICRevitForms;
 
 	/// <summary>

@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using Microsoft.Win32;
+using RevitHost;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ICRevitLink.Tests
+{
+	/// <summary>
+	/// A host stand-in with the add-in loaded through its manifest, on a vault and a workspace folder
+	/// of its own, and the add-in's registry options in a registry folder of its own.
+	/// </summary>
+	internal class AddInSession : IDisposable
+	{
+		public static readonly string OutDir = Path.GetDirectoryName(typeof(AddInSession).Assembly.Location);
+
+		public readonly string Root = Path.Combine(Path.GetTempPath(), "icrl-" + Guid.NewGuid().ToString("N"));
+		public readonly Host Host = new Host();
+		public string StartOutput;
+
+		static AddInSession()
+		{
+			if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
+			{
+				Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "icrl-registry-" + Guid.NewGuid().ToString("N")));
+			}
+		}
+
+		/// <summary>
+		/// Sets the registry options (name, value pairs) and the vault's ini, then starts the add-in.
+		/// </summary>
+		public AddInSession(string iniText = "", params object[] regOptions)
+		{
+			Directory.CreateDirectory(VaultDir);
+			Directory.CreateDirectory(Workspace);
+			File.WriteAllText(Path.Combine(VaultDir, "AMRevit.ini"), iniText);
+			Environment.SetEnvironmentVariable("VAULT_DIR", VaultDir);
+			Environment.SetEnvironmentVariable("VAULT_WORKSPACE", Workspace);
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(OptionsKey()))
+			{
+				foreach (string name in key.GetValueNames())
+				{
+					key.DeleteValue(name);
+				}
+				for (int i = 0; i + 1 < regOptions.Length; i += 2)
+				{
+					key.SetValue((string)regOptions[i], regOptions[i + 1]);
+				}
+			}
+			StartOutput = Host.LoadAddIn(Path.Combine(OutDir, "ICRevitLink.addin"));
+		}
+
+		public string VaultDir
+		{
+			get { return Path.Combine(Root, "vault"); }
+		}
+
+		public string Workspace
+		{
+			get { return Path.Combine(Root, "work"); }
+		}
+
+		public string Run(string line)
+		{
+			return Host.Execute(line);
+		}
+
+		public void Dispose()
+		{
+			if (!Host.HasQuit)
+			{
+				Host.Execute("quit");
+			}
+			Directory.Delete(Root, true);
+		}
+
+		/// <summary>
+		/// The registry key of the add-in's options, as its own code names it.
+		/// </summary>
+		private static string OptionsKey()
+		{
+			string source = File.ReadAllText(Path.Combine(OutDir, "..", "src", "ICRevitUtils", "RevitRegistryOptions.cs"));
+			return Regex.Match(source, "OpenSubKey\\(@\"([^\"]+)\"\\)").Groups[1].Value;
+		}
+	}
+}
