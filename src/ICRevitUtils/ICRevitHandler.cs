@@ -1733,7 +1733,7 @@ namespace ICRevitUtils
                                                     newReferencePath = ModelPathUtils.ConvertUserVisiblePathToModelPath(attachedPath);
                                                     transData.SetDesiredReferenceData(
                                                         refId, newReferencePath, pType,
-                                                        extFileRef.GetLinkedFileStatus() != LinkedFileStatus.Loaded);
+                                                        extFileRef.GetLinkedFileStatus() == LinkedFileStatus.Loaded);
                                                     ++affectFileCount;
                                                 }
                                             }

@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
+using System.Xml.Linq;
+using Autodesk.Revit.DB;
 using Microsoft.Win32;
 using RevitHost;
 using Xunit;
@@ -66,6 +69,43 @@ namespace ICRevitLink.Tests
 		public string Run(string line)
 		{
 			return Host.Execute(line);
+		}
+
+		/// <summary>
+		/// Writes a file under the session's root and returns its full path.
+		/// </summary>
+		public string Write(string relPath, string text)
+		{
+			string path = Path.Combine(Root, relPath);
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllText(path, text);
+			return path;
+		}
+
+		/// <summary>
+		/// The vault's record of a path, after changing it when a change is given.
+		/// </summary>
+		public XElement Record(string path, Action<XElement> change = null)
+		{
+			string file = Path.Combine(VaultDir, "records.xml");
+			XDocument records = XDocument.Load(file);
+			XElement record = records.Root.Elements("record").Single(r => (string)r.Attribute("path") == path);
+			if (change != null)
+			{
+				change(record);
+				records.Save(file);
+			}
+			return record;
+		}
+
+		public static string Property(XElement record, string name)
+		{
+			return (string)record.Elements("property").SingleOrDefault(p => (string)p.Attribute("name") == name);
+		}
+
+		public string Parameter(string name)
+		{
+			return Host.ActiveDocument.ProjectInformation.GetParameters(name)[0].AsString();
 		}
 
 		public void Dispose()

@@ -47,9 +47,13 @@ namespace ICRevitLink.Tests
 		/// </summary>
 		internal static IAMLinkWorkSpace11 WorkSpace()
 		{
-			object handler = Field(typeof(ICRevitUtils.ICRevitHandler).Assembly.GetType("ICRevitApplication.ICRevitExtApp"), null, "m_LinkHandler");
-			object wrapper = Field(handler.GetType(), handler, "m_ICWorkSpace");
+			object wrapper = Field(typeof(ICRevitUtils.ICRevitHandler), Handler(), "m_ICWorkSpace");
 			return (IAMLinkWorkSpace11)wrapper.GetType().GetProperty("RawType").GetValue(wrapper);
+		}
+
+		internal static object Handler()
+		{
+			return Field(typeof(ICRevitUtils.ICRevitHandler).Assembly.GetType("ICRevitApplication.ICRevitExtApp"), null, "m_LinkHandler");
 		}
 
 		internal static object Field(System.Type type, object target, string name)
