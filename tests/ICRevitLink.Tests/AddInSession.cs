@@ -42,6 +42,7 @@ namespace ICRevitLink.Tests
 			File.WriteAllText(Path.Combine(VaultDir, "AMRevit.ini"), iniText);
 			Environment.SetEnvironmentVariable("VAULT_DIR", VaultDir);
 			Environment.SetEnvironmentVariable("VAULT_WORKSPACE", Workspace);
+			Environment.SetEnvironmentVariable("BCLINKSYNC_LOG", Path.Combine(Root, "sync.log"));
 			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(OptionsKey()))
 			{
 				foreach (string name in key.GetValueNames())
@@ -96,6 +97,19 @@ namespace ICRevitLink.Tests
 				records.Save(file);
 			}
 			return record;
+		}
+
+		/// <summary>
+		/// The lines that the sync helper logged, once there are as many as expected or 10 s passed.
+		/// </summary>
+		public string[] SyncLog(int expected)
+		{
+			string log = Path.Combine(Root, "sync.log");
+			for (int i = 0; i < 100 && (File.Exists(log) ? File.ReadAllLines(log).Length : 0) < expected; ++i)
+			{
+				System.Threading.Thread.Sleep(100);
+			}
+			return File.Exists(log) ? File.ReadAllLines(log) : new string[0];
 		}
 
 		public static string Property(XElement record, string name)
