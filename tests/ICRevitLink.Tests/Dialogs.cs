@@ -45,6 +45,18 @@ namespace ICRevitLink.Tests
 			};
 		}
 
+		/// <summary>
+		/// An answer that picks the file in an open or save dialog.
+		/// </summary>
+		public static Action<Form> File(string path)
+		{
+			return form =>
+			{
+				Controls(form).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle != ComboBoxStyle.DropDownList).Text = path;
+				Controls(form).OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
+			};
+		}
+
 		public static IEnumerable<Control> Controls(Control parent)
 		{
 			foreach (Control child in parent.Controls)
@@ -64,6 +76,8 @@ namespace ICRevitLink.Tests
 
 		private void OnTick(object sender, EventArgs e)
 		{
+			// A dialog object shown again, such as a file dialog in a loop, is a new window.
+			m_answered.RemoveWhere(f => !f.Visible);
 			foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
 			{
 				if (!form.Visible || m_answered.Contains(form) || form.GetType().Name == "ICRevitProgressForm")
@@ -72,8 +86,10 @@ namespace ICRevitLink.Tests
 				}
 				m_answered.Add(form);
 				FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-				Seen.Add(text != null ? (string)text.GetValue(form) : form.Name);
-				(m_answers.Count > 0 ? m_answers.Dequeue() : Click(DialogResult.Cancel))(form);
+				Seen.Add(text != null ? (string)text.GetValue(form) : (form.Name != "" ? form.Name : form.Text));
+				// Posted, so that a window the answer opens finds this timer free to tick again.
+				Action<Form> answer = m_answers.Count > 0 ? m_answers.Dequeue() : Click(DialogResult.Cancel);
+				form.BeginInvoke((Action)(() => answer(form)));
 			}
 		}
 	}
