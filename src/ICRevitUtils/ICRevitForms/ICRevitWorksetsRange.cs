@@ -6,20 +6,14 @@ namespace ICRevitUtils.ICRevitForms
 	/// <summary>
 	/// Asks which worksets a new local copy opens. Until OK is pressed the choice is LastViewed.
 	/// </summary>
-	public class ICRevitWorksetsRange : Form
+	public class ICRevitWorksetsRange : ICRevitDialogForm
 	{
 		private WorksetRange m_range = WorksetRange.LastViewed;
 		private readonly RadioButton[] m_radios;
 
 		public ICRevitWorksetsRange()
+			: base(ICRevitResources.STR_Title_WorksetsRange, 300, 170)
 		{
-			Text = ICRevitResources.STR_Title_WorksetsRange;
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterParent;
-			MaximizeBox = false;
-			MinimizeBox = false;
-			ShowInTaskbar = false;
-			ClientSize = new System.Drawing.Size(300, 170);
 			m_radios = new RadioButton[]
 			{
 				AddRadio("rbAll", ICRevitResources.STR_Label_WorksetsAll, WorksetRange.All),
@@ -28,8 +22,8 @@ namespace ICRevitUtils.ICRevitForms
 				AddRadio("rbSpecify", ICRevitResources.STR_Label_WorksetsSpecify, WorksetRange.Specify),
 			};
 			m_radios[(int)m_range].Checked = true;
-			AcceptButton = AddButton("btnOK", ICRevitResources.STR_Button_OK, DialogResult.OK, 130);
-			CancelButton = AddButton("btnCancel", ICRevitResources.STR_Button_Cancel, DialogResult.Cancel, 215);
+			AcceptButton = AddButton("btnOK", ICRevitResources.STR_Button_OK, DialogResult.OK, 130, 135);
+			CancelButton = AddButton("btnCancel", ICRevitResources.STR_Button_Cancel, DialogResult.Cancel, 215, 135);
 		}
 
 		/// <summary>
@@ -64,17 +58,6 @@ namespace ICRevitUtils.ICRevitForms
 			radio.SetBounds(15, 12 + 28 * (int)range, 270, 24);
 			Controls.Add(radio);
 			return radio;
-		}
-
-		private Button AddButton(string name, string text, DialogResult result, int left)
-		{
-			Button button = new Button();
-			button.Name = name;
-			button.Text = text;
-			button.DialogResult = result;
-			button.SetBounds(left, 135, 75, 25);
-			Controls.Add(button);
-			return button;
 		}
 	}
 }

@@ -9,11 +9,10 @@ namespace BlueCieloECM.InnoCielo.Interop.AMLink
 	using System.Security.Cryptography;
 	using System.Windows.Forms;
 	using System.Xml.Linq;
-	using BlueCieloECM.InnoCielo.Interop.BCPropStorage;
 
 	/// <summary>A vault record; property and reference changes wait for ApplayChangesToDbase.</summary>
 	public class AMLinkDocument : AMLinkObject, IAMLinkDocument5, IAMLinkDocument8, IAMLinkDocument9, IAMLinkDocument10,
-		IAMLinkDocument11, IAMLinkDocument12, IAMLinkDocument18, IAMLinkDocument20
+		IAMLinkDocument11, IAMLinkDocument12, IAMLinkDocument20
 	{
 		private const int E_ABORT = unchecked((int)0x80004004);
 		private readonly AMLinkWorkSpaceClass m_workSpace;
@@ -294,14 +293,6 @@ namespace BlueCieloECM.InnoCielo.Interop.AMLink
 					throw new COMException("Cancelled by the user.", E_ABORT);
 				}
 			}
-		}
-
-		public void OnBeforeWriteMTBProperties(CBCPSTable table)
-		{
-		}
-
-		public void OnAfterReadMTBProperties(CBCPSTable table)
-		{
 		}
 
 		/// <summary>The record's property values with the pending ones laid over them.</summary>

@@ -3,14 +3,8 @@ namespace Autodesk.Revit.DB.Events
 {
 	using System;
 
-	/// <summary>Arguments of the DocumentCreated event.</summary>
+	/// <summary>Arguments of the DocumentCreated event; the stand-in creates no documents, so never raises it.</summary>
 	public class DocumentCreatedEventArgs : EventArgs
 	{
-		internal DocumentCreatedEventArgs(Document document)
-		{
-			Document = document;
-		}
-
-		public Document Document { get; }
 	}
 }
