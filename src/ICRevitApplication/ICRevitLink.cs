@@ -7,6 +7,7 @@ namespace ICRevitApplication
 	using System.Drawing;
 	using System.Collections.Generic;
 	using System.IO;
+	using System.Runtime.InteropServices;
 
 	using Autodesk.Revit.UI;
 	using Autodesk.Revit.DB;
@@ -531,12 +532,26 @@ namespace ICRevitApplication
 		{
 			// Resources are looked up as "ICRevitLink.Res." plus the name. A missing name gives a
 			// null stream, and the Bitmap constructor then throws.
-			Bitmap myBitmap = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("ICRevitLink.Res." + sImageName));
-			IntPtr hBmp = myBitmap.GetHbitmap();
-			BitmapSizeOptions bmpSizeOpts = BitmapSizeOptions.FromEmptyOptions();
-			BitmapSource imageSrc = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBmp, IntPtr.Zero, System.Windows.Int32Rect.Empty, bmpSizeOpts);
-			return imageSrc;
+			using (Stream imageStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("ICRevitLink.Res." + sImageName))
+			using (Bitmap myBitmap = new Bitmap(imageStream))
+			{
+				IntPtr hBmp = myBitmap.GetHbitmap();
+				try
+				{
+					BitmapSizeOptions bmpSizeOpts = BitmapSizeOptions.FromEmptyOptions();
+					BitmapSource imageSrc = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBmp, IntPtr.Zero, System.Windows.Int32Rect.Empty, bmpSizeOpts);
+					return imageSrc;
+				}
+				finally
+				{
+					// The image source holds its own copy of the pixels.
+					DeleteObject(hBmp);
+				}
+			}
 		}
+
+		[DllImport("gdi32.dll")]
+		private static extern bool DeleteObject(IntPtr hObject);
 
 		private void DestroyMenu(UIControlledApplication application)
 		{

@@ -17,8 +17,8 @@ namespace ICRevitCommands
 	public class ICRevitPropsToFile: CICRevitCommandHandler
 	{
 		/// <summary>
-		/// Writes Revit properties to the vault. The sync result decides whether the vault changes
-		/// are committed.
+		/// Writes the vault's property values into the model. The sync result decides whether the
+		/// vault changes are committed.
 		/// </summary>
 		public override void CommandHandler(Document revitDoc, ComObject<AMLinkDocument> linkDoc, ICRevitHandler linkHandler, UIApplication revitApp)
 		{
@@ -40,8 +40,8 @@ namespace ICRevitCommands
 	public class ICRevitPropsFromFile: CICRevitCommandHandler
 		{
 		/// <summary>
-		/// Pulls vault properties into the model. The ReadOnly transaction mode does not stop this
-		/// command from reaching the vault through linkDoc.
+		/// Stores the model's property values in the vault. It only reads the model, so the ReadOnly
+		/// transaction mode suits it.
 		/// </summary>
 		public override void CommandHandler(Document revitDoc, ComObject<AMLinkDocument> linkDoc, ICRevitHandler linkHandler, UIApplication revitApp)
 		{

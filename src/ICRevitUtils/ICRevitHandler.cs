@@ -659,13 +659,15 @@ namespace ICRevitUtils
                     // The finished command line reads: 10000 "" SyncRefsFromFile,CleanUpRefTree
                     // "path1" "path2". Each exported path is quoted so spaces survive.
                     syncRefsData.Insert(0, String.Format("{0} {1} {2}", 10000, mutexName, m_cmdNameSyncRefs));
-                    EventWaitHandle processLocker = new EventWaitHandle(false, EventResetMode.ManualReset, mutexName);
                     ProcessStartInfo procInfo = new ProcessStartInfo(exePath, syncRefsData.ToString());
-                    Process proc = new Process();
-                    proc.StartInfo = procInfo;
-                    // The helper is started and not waited on, so the cache cleanup it does
-                    // finishes after this method returns.
-                    proc.Start();
+                    using (EventWaitHandle processLocker = new EventWaitHandle(false, EventResetMode.ManualReset, mutexName))
+                    using (Process proc = new Process())
+                    {
+                        proc.StartInfo = procInfo;
+                        // The helper is started and not waited on, so the cache cleanup it does
+                        // finishes after this method returns.
+                        proc.Start();
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -692,9 +694,7 @@ namespace ICRevitUtils
             if (!activeDoc.IsWorkshared)
                 return false;
 
-            // The earlier path test is case-insensitive but this central-path test is
-            // case-sensitive, so the same central written with different casing returns false.
-            if (0 != string.Compare(GetWorksharingCentralFileName(activeDoc), openPath))
+            if (0 != string.Compare(GetWorksharingCentralFileName(activeDoc), openPath, true))
                 return false;
 
             return true;
@@ -2425,7 +2425,7 @@ namespace ICRevitUtils
                                 // The listener can cancel the table write by raising E_ABORT or
                                 // E_FAILCURRENT. Any other COM error from it is swallowed and the
                                 // write goes ahead.
-                                if (OnUpdateMTBProperties(linkDoc, table, false))
+                                if (OnUpdateMTBProperties(linkDoc, table, true))
                                 {
                                     return;
                                 }
@@ -2475,7 +2475,7 @@ namespace ICRevitUtils
                                     return;
                                 }
 
-                                if (OnUpdateMTBProperties(linkDoc, tblWrap.RawType, true))
+                                if (OnUpdateMTBProperties(linkDoc, tblWrap.RawType, false))
                                 {
                                     return;
                                 }

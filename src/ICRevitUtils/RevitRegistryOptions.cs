@@ -18,8 +18,8 @@ namespace ICRevitUtils
                 Key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Teldavio\AutoManager Meridian\CurrentVersion\RevitLink");
                 if (Key != null)
                 {
-                    // Value 0 uploads on save and close; 1 skips save-time upload only; 2 or more
-                    // skips save and allows upload on close.
+                    // Value 0 uploads on save; 1 skips the save-time upload and leaves it to the
+                    // project upload command; 2 or more skips it and uploads on close.
                     int iUploadOnSave = (int)Key.GetValue("NoUploadOnSave", 0);
                     this.FamilyInspector = (int)Key.GetValue("FamilyInspector", 0) != 0;
                     this.NoUploadOnSave = iUploadOnSave > 0;
