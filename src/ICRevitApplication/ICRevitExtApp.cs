@@ -22,7 +22,7 @@ namespace ICRevitApplication
 			AddButton(panel, "PropsFromFile", ICRevitResources.STR_Menu_PropsFromFile, "ICRevitPropsFromFile", "BCMDocumentCmdAvailability");
 			AddButton(panel, "ReferencedDocuments", ICRevitResources.STR_Menu_ReferencedDocuments, "ICRevitReferencedDocuments", "BCMDocumentCmdAvailability");
 			AddButton(panel, "ShowWhereUsed", ICRevitResources.STR_Menu_ShowWhereUsed, "ICRevitShowWhereUsed", "BCMDocumentCmdAvailability");
-			AddButton(panel, "PublishDWF", ICRevitResources.STR_Menu_PublishDWF, "ICRevitPublishDWF", "PublisAsDWFCmdAvailability");
+			AddButton(panel, "PublishDWF", ICRevitResources.STR_Menu_PublishDWF, "ICRevitPublishDWF", "PublishAsDWFCmdAvailability");
 			m_btnCleanupBackup = AddButton(panel, "CleanupBackup", ICRevitResources.STR_Menu_CleanupBackup, "ICRevitCleanupBackup", "CleanUpBackUpCmdAvailability");
 			AddButton(panel, "ProjectUpload", ICRevitResources.STR_Menu_ProjectUpload, "ICRevitProjectUpload", "ProjectUploadCmdAvailability");
 			if (m_LinkHandler.FamilyInspector)

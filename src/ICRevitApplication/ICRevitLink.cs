@@ -79,7 +79,7 @@ namespace ICRevitApplication
 		}
 	}
 
-	internal class PublisAsDWFCmdAvailability: CommandAvailabilityBase
+	internal class PublishAsDWFCmdAvailability: CommandAvailabilityBase
 	{
 		public override bool IsCommandAvailable(UIApplication applicationData, CategorySet selectedCategories)
 		{

@@ -440,7 +440,7 @@ namespace ICRevitUtils
 
         public bool OnSyncDocumentToCentral(Document syncedDoc, bool saveLocal = false)
         {
-            bool abort = false;
+            bool writable = false;
             // Remembers for the following OnUpdateToCentral whether the local copy's record should
             // also be updated. That call always clears the flag again.
             m_SaveLocal = saveLocal;
@@ -456,10 +456,10 @@ namespace ICRevitUtils
                     return true;
                 }
 
-                abort = MakeLinkDocWritable(linkDoc, ref commitChanges);
+                writable = MakeLinkDocWritable(linkDoc, ref commitChanges);
             }
 
-            return abort;
+            return writable;
         }
 
         public void OnBeforeDocumentsExport(string exportPath, Document revitDoc)
@@ -1346,7 +1346,7 @@ namespace ICRevitUtils
                 DWFExportOptions dwfOpts = new DWFExportOptions();
                 Transaction cmdTransaction = new Transaction(revitDoc, ICRevitResources.STR_UndoName_ExportToDWF);
                 bool hbLinkDocNull = hbLinkDoc.IsNull;
-                bool hbeforeXPort = true;
+                bool exportSucceeded = true;
 
                 try
                 {
@@ -1364,14 +1364,14 @@ namespace ICRevitUtils
                 }
                 catch
                 {
-                    hbeforeXPort = false;
+                    exportSucceeded = false;
                     throw;
                 }
                 finally
                 {
                     // The transaction is committed only on a successful export. An exception or a
                     // false result rolls it back.
-                    if (hbeforeXPort)
+                    if (exportSucceeded)
                     {
                         cmdTransaction.Commit();
                     }
@@ -2244,7 +2244,7 @@ namespace ICRevitUtils
                         udDir = bcpsPropertyDirection.bcpsPropDirectionToDB;
                     }
 
-                    mSetList.Add(MultiPropertyDef.CreateInstance(appProp, amSet, amProp, udDir, -1 /*ITER no display order*/, false));
+                    mSetList.Add(MultiPropertyDef.CreateInstance(appProp, amSet, amProp, udDir, -1 /* no display order */, false));
                 }
             }
 
@@ -2352,11 +2352,11 @@ namespace ICRevitUtils
 
                                                     if (famInst != null)
                                                     {
-                                                        IList<Parameter> frowParams = ParmsExtractor.GetFromElement(famInst, m_mtbSheetAppName);
-                                                        if (frowParams != null)
+                                                        IList<Parameter> sheetNumberParams = ParmsExtractor.GetFromElement(famInst, m_mtbSheetAppName);
+                                                        if (sheetNumberParams != null)
                                                         {
                                                             string famRowID = null;
-                                                            foreach (Parameter param in frowParams)
+                                                            foreach (Parameter param in sheetNumberParams)
                                                             {
                                                                 // Takes the first non-blank string among same-named
                                                                 // parameters, so duplicates with empty values do not
@@ -2380,10 +2380,10 @@ namespace ICRevitUtils
                                             }
                                             else
                                             {
-                                                IList<Parameter> frowParams = ParmsExtractor.GetFromElement(vSheet, propDef.AppName);
-                                                if (frowParams != null)
+                                                IList<Parameter> sheetParams = ParmsExtractor.GetFromElement(vSheet, propDef.AppName);
+                                                if (sheetParams != null)
                                                 {
-                                                    foreach (Parameter param in frowParams)
+                                                    foreach (Parameter param in sheetParams)
                                                     {
                                                         if (!string.IsNullOrWhiteSpace(revValue = param.AsString()))
                                                         {
@@ -2851,11 +2851,11 @@ namespace ICRevitUtils
         /// </summary>
         private bool CentralHasConflicts(Autodesk.Revit.ApplicationServices.Application revitApp, string centralPath)
         {
-            DocumentSet USDocSet = revitApp.Documents;
+            DocumentSet openDocs = revitApp.Documents;
             string errNames = null;
             bool retVal = false;
 
-            foreach (Document doc in USDocSet)
+            foreach (Document doc in openDocs)
             {
                 string docCentral = GetWorksharingCentralFileName(doc);
                 if (!string.IsNullOrWhiteSpace(docCentral))
