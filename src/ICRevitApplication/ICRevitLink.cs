@@ -286,13 +286,7 @@ namespace ICRevitApplication
 		{
 			try
 			{
-				Autodesk.Revit.UI.UIApplication revitUIApplication = new Autodesk.Revit.UI.UIApplication(sender as Autodesk.Revit.ApplicationServices.Application);
 				DocumentOpenedEventArgs revitEvArgs = arguments as DocumentOpenedEventArgs;
-				Autodesk.Revit.UI.UIDocument uiDoc = revitUIApplication.ActiveUIDocument;
-				if (uiDoc != null)
-				{
-					Document oldDoc = uiDoc.Document;
-				}
 				Document newDoc = revitEvArgs.Document;
 				if (newDoc != null)
 				{
@@ -538,9 +532,7 @@ namespace ICRevitApplication
 				IntPtr hBmp = myBitmap.GetHbitmap();
 				try
 				{
-					BitmapSizeOptions bmpSizeOpts = BitmapSizeOptions.FromEmptyOptions();
-					BitmapSource imageSrc = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBmp, IntPtr.Zero, System.Windows.Int32Rect.Empty, bmpSizeOpts);
-					return imageSrc;
+					return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBmp, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
 				}
 				finally
 				{

@@ -140,7 +140,7 @@ namespace ICRevitUtils
                 // an owner, so SetOwner must be called again.
                 if ((m_silentMode = value) == true)
                 {
-                    SetOwner(new IntPtr(0));
+                    SetOwner(IntPtr.Zero);
                 }
             }
         }
@@ -275,8 +275,7 @@ namespace ICRevitUtils
 
         public bool OnBeforeDocumentOpen(string openPath)
         {
-            bool abort = LocateReferences(openPath);
-            return abort;
+            return LocateReferences(openPath);
         }
 
         public void OnAfterDocumentOpen(Document openDoc)
@@ -555,16 +554,15 @@ namespace ICRevitUtils
 
                                             string linkedPath = importedDoc.RawType.FileLocation;
 
-                                            using (IDisposable newLinkRef =
+                                            using (ComObject<IAMLinkReference> newLinkRef =
                                                new ComObject<IAMLinkReference>(
                                                     m_ICWorkSpace.RawType.CreateAMLinkObject(
                                                         amlinkObjectType.amlinkObjectReference) as IAMLinkReference))
                                             {
-                                                ComObject<IAMLinkReference> newLinkRefST = newLinkRef as ComObject<IAMLinkReference>;
-                                                newLinkRefST.RawType.RefType = activeRTList.GetRefType(RefTypeCode.Exported);
-                                                newLinkRefST.RawType.Target = importedDoc.RawType;
-                                                newLinkRefST.RawType.DisplayName = System.IO.Path.GetFileName(linkedPath);
-                                                newRefColl.RawType.Add(newLinkRefST.RawType);
+                                                newLinkRef.RawType.RefType = activeRTList.GetRefType(RefTypeCode.Exported);
+                                                newLinkRef.RawType.Target = importedDoc.RawType;
+                                                newLinkRef.RawType.DisplayName = System.IO.Path.GetFileName(linkedPath);
+                                                newRefColl.RawType.Add(newLinkRef.RawType);
                                             }
                                             if (syncRefsData != null)
                                             {
@@ -864,16 +862,13 @@ namespace ICRevitUtils
                 return false;
             }
 
-            using (IDisposable isWrapp =
+            using (ComObject<AMLinkReferenceCollection> linkRefColl =
                     new ComObject<AMLinkReferenceCollection>(
                         m_ICWorkSpace.RawType.CreateAMLinkObject(
                             amlinkObjectType.amlinkObjectReferenceColl) as AMLinkReferenceCollection))
-            using (IDisposable leverWrapp =
+            using (RefTypeList activeRTList =
                     new RefTypeList(m_ICWorkSpace, RefTypeCode.Cat_Synced))
             {
-                ComObject<AMLinkReferenceCollection> linkRefColl = isWrapp as ComObject<AMLinkReferenceCollection>;
-                RefTypeList activeRTList = leverWrapp as RefTypeList;
-
                 // The reference collection is rebuilt from scratch on every call from the model's
                 // current external references.
                 foreach (ElementId refId in ExternalFileUtils.GetAllExternalFileReferences(revitDoc))
@@ -883,7 +878,7 @@ namespace ICRevitUtils
                     string refPath = ModelPathUtils.ConvertModelPathToUserVisiblePath(extFileRef.GetAbsolutePath());
                     RefTypeCode refRegCode = RefTypeCode.General;
 
-                    if (ExternalFileReference.IsValidExternalFileReference(extFileRef) != false)
+                    if (ExternalFileReference.IsValidExternalFileReference(extFileRef))
                     {
                         if (refType == ExternalFileReferenceType.RevitLink)
                         {
@@ -912,25 +907,22 @@ namespace ICRevitUtils
                             continue;
                         }
 
-                        using (IDisposable refDoc = GetLinkDocument(refPath))
-                        using (IDisposable newLinkRef =
+                        using (ComObject<AMLinkDocument> refedLinkDoc = GetLinkDocument(refPath))
+                        using (ComObject<IAMLinkReference> newLinkRef =
                             new ComObject<IAMLinkReference>(
                                 m_ICWorkSpace.RawType.CreateAMLinkObject(
                                     amlinkObjectType.amlinkObjectReference) as IAMLinkReference))
                         {
-                            ComObject<AMLinkDocument> refedLinkDoc = refDoc as ComObject<AMLinkDocument>;
-                            ComObject<IAMLinkReference> newLinkRefST = newLinkRef as ComObject<IAMLinkReference>;
-
                             // Linked files with no vault record are skipped, so only vault
                             // documents become references.
                             if (refedLinkDoc.IsNull)
                             {
                                 continue;
                             }
-                            newLinkRefST.RawType.RefType = activeRTList.GetRefType(refRegCode);
-                            newLinkRefST.RawType.Target = refedLinkDoc.RawType;
-                            newLinkRefST.RawType.DisplayName = System.IO.Path.GetFileName(refPath);
-                            linkRefColl.RawType.Add(newLinkRefST.RawType);
+                            newLinkRef.RawType.RefType = activeRTList.GetRefType(refRegCode);
+                            newLinkRef.RawType.Target = refedLinkDoc.RawType;
+                            newLinkRef.RawType.DisplayName = System.IO.Path.GetFileName(refPath);
+                            linkRefColl.RawType.Add(newLinkRef.RawType);
                         }
                     }
                 }
@@ -943,24 +935,22 @@ namespace ICRevitUtils
                     // record.
                     if (string.Compare(revitDoc.PathName, centralFile, true) != 0)
                     {
-                        using (IDisposable refDoc = GetLinkDocument(centralFile))
-                        using (IDisposable newLinkRef =
+                        using (ComObject<AMLinkDocument> refedLinkDoc = GetLinkDocument(centralFile))
+                        using (ComObject<IAMLinkReference> newLinkRef =
                             new ComObject<IAMLinkReference>(
                                 m_ICWorkSpace.RawType.CreateAMLinkObject(
                                     amlinkObjectType.amlinkObjectReference) as IAMLinkReference))
                         {
-                            ComObject<AMLinkDocument> refedLinkDoc = refDoc as ComObject<AMLinkDocument>;
-                            ComObject<IAMLinkReference> newLinkRefST = newLinkRef as ComObject<IAMLinkReference>;
                             // The next block shall not be invoked in the sequential workflow
                             // for resolving (most common) refernce to central files...
                             if (!refedLinkDoc.IsNull
                                 && String.Compare(linkDoc.RawType.DocumentAddress.DocumentID,
                                     refedLinkDoc.RawType.DocumentAddress.DocumentID, true) != 0)
                             {
-                                newLinkRefST.RawType.RefType = activeRTList.GetRefType(RefTypeCode.Central);
-                                newLinkRefST.RawType.Target = refedLinkDoc.RawType;
-                                newLinkRefST.RawType.DisplayName = System.IO.Path.GetFileName(centralFile);
-                                linkRefColl.RawType.Add(newLinkRefST.RawType);
+                                newLinkRef.RawType.RefType = activeRTList.GetRefType(RefTypeCode.Central);
+                                newLinkRef.RawType.Target = refedLinkDoc.RawType;
+                                newLinkRef.RawType.DisplayName = System.IO.Path.GetFileName(centralFile);
+                                linkRefColl.RawType.Add(newLinkRef.RawType);
                             }
                         }
                     }
@@ -1676,7 +1666,7 @@ namespace ICRevitUtils
                                 ExternalFileReference extFileRef = transData.GetLastSavedReferenceData(refId);
                                 ExternalFileReferenceType refType = extFileRef.ExternalFileReferenceType;
 
-                                if (ExternalFileReference.IsValidExternalFileReference(extFileRef) != false)
+                                if (ExternalFileReference.IsValidExternalFileReference(extFileRef))
                                 {
                                     if (refType == ExternalFileReferenceType.RevitLink
                                         || refType == ExternalFileReferenceType.CADLink
@@ -1840,17 +1830,15 @@ namespace ICRevitUtils
                 return false;
             }
 
-            using (IDisposable isWrapp =
+            using (ComObject<AMLinkObjectCollection> propMap =
                 new ComObject<AMLinkObjectCollection>(
                     m_ICWorkSpace.RawType.CreateAMLinkObject(
                         amlinkObjectType.amlinkObjectPropertyCollection) as AMLinkObjectCollection))
-            using (IDisposable leverWrapp =
+            using (ComObject<AMLinkObject> objDef =
                 new ComObject<AMLinkObject>(
                     m_ICWorkSpace.RawType.CreateAMLinkObject(
                         amlinkObjectType.amlinkObjectProperty)))
             {
-                ComObject<AMLinkObjectCollection> propMap = isWrapp as ComObject<AMLinkObjectCollection>;
-                ComObject<AMLinkObject> objDef = leverWrapp as ComObject<AMLinkObject>;
                 AMLinkProperty docProp = objDef.RawType as AMLinkProperty;
 
                 docProp.AllowedUpdateDir = amlinkUpdateDir.amlinkUpdateBoth;
@@ -2014,7 +2002,7 @@ namespace ICRevitUtils
         // Read INI file options from environment specific configuration file
         private void ReadIniOptions(ComObject<AMLinkDocument> linkDoc)
         {
-            object propValue = (object)0;
+            object propValue = 0;
             object propSet = null;
 
             // The two unconditional features are set before the INI-driven ones, so every call
@@ -2030,11 +2018,11 @@ namespace ICRevitUtils
             {
                 if ((int)propSet <= 0)
                 {
-                    propValue = (object)0;
+                    propValue = 0;
                 }
                 else if ((int)propSet >= 1)
                 {
-                    propValue = (object)1;
+                    propValue = 1;
                 }
             }
             m_ICWorkSpace.RawType.set_FeatureValue(amlinkFeature.amlinkFeatureCacheAccessErrorHide, propValue);
@@ -2045,34 +2033,34 @@ namespace ICRevitUtils
             // becomes 2, and negative values become 0.
             if (propSet == null)
             {
-                propValue = (object)0;
+                propValue = 0;
             }
             else if ((int)propSet <= 0)
             {
-                propValue = (object)0;
+                propValue = 0;
             }
             else if ((int)propSet == 1)
             {
-                propValue = (object)1;
+                propValue = 1;
             }
             else if ((int)propSet >= 2)
             {
-                propValue = (object)2;
+                propValue = 2;
             }
             m_ICWorkSpace.RawType.set_FeatureValue(amlinkFeature.amlinkFeatureWriteAccessErrorHide, propValue);
 
             propSet = ReadVaultIniKeyValue(linkDoc, "Worksharing", "UseUnderChangeToSynchronizeCentral", VaultKeyValueAsType.asInt32);
             if (propSet == null)
             {
-                propValue = (object)0;
+                propValue = 0;
             }
             else if ((int)propSet <= 0)
             {
-                propValue = (object)0;
+                propValue = 0;
             }
             else if ((int)propSet >= 1)
             {
-                propValue = (object)1;
+                propValue = 1;
             }
             m_ICWorkSpace.RawType.set_FeatureValue(amlinkFeature.amlinkFeatureUnderchangeSyncCentral, propValue);
 
@@ -2278,13 +2266,13 @@ namespace ICRevitUtils
 
                 if (eApplayDir == PropActionDir.FromFile)
                 {
-                    using (IDisposable tblWrap = new ComObject<CBCPSTable>(propStorage.CreateBCPSObject(bcpsObjectType.bcpsObjectTable) as CBCPSTable))
-                    using (IDisposable colsWrap = new ComObject<CBCPSColumnDefCollection>(propStorage.CreateBCPSObject(bcpsObjectType.bcpsObjectColumnDefCollection) as CBCPSColumnDefCollection))
-                    using (IDisposable rowsWrap = new ComObject<CBCPSRowCollection>(propStorage.CreateBCPSObject(bcpsObjectType.bcpsObjectRowCollection) as CBCPSRowCollection))
+                    using (ComObject<CBCPSTable> tblWrap = new ComObject<CBCPSTable>(propStorage.CreateBCPSObject(bcpsObjectType.bcpsObjectTable) as CBCPSTable))
+                    using (ComObject<CBCPSColumnDefCollection> colsWrap = new ComObject<CBCPSColumnDefCollection>(propStorage.CreateBCPSObject(bcpsObjectType.bcpsObjectColumnDefCollection) as CBCPSColumnDefCollection))
+                    using (ComObject<CBCPSRowCollection> rowsWrap = new ComObject<CBCPSRowCollection>(propStorage.CreateBCPSObject(bcpsObjectType.bcpsObjectRowCollection) as CBCPSRowCollection))
                     {
-                        CBCPSColumnDefCollection cols = (colsWrap as ComObject<CBCPSColumnDefCollection>).RawType;
-                        CBCPSRowCollection rows = (rowsWrap as ComObject<CBCPSRowCollection>).RawType;
-                        CBCPSTable table = (tblWrap as ComObject<CBCPSTable>).RawType;
+                        CBCPSColumnDefCollection cols = colsWrap.RawType;
+                        CBCPSRowCollection rows = rowsWrap.RawType;
+                        CBCPSTable table = tblWrap.RawType;
 
                         foreach (MultiPropertyDef propDef in mSetList)
                         {
